@@ -1,0 +1,19 @@
+using Caliburn.Micro;
+
+namespace Pithos.ViewModels
+{
+    public class ShellViewModel : Screen
+    {
+        private readonly IWindowManager _windowManager = IoC.Get<IWindowManager>();
+
+        public void ShowAbout()
+        {
+            _windowManager.ShowWindow(new AboutViewModel());
+        }
+
+        public void SendFeedback()
+        {
+            _windowManager.ShowDialog(new FeedbackViewModel());
+        }
+    }
+}
