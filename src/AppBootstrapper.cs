@@ -21,6 +21,7 @@ namespace Pithos.Client.WPF
             ConventionManager.AddElementConvention<BusyIndicator>(BusyIndicator.IsBusyProperty, "IsBusy", "Loaded");
             ConventionManager.AddElementConvention<ComboBoxItem>(ListBoxItem.IsSelectedProperty, "IsSelected", "Selected");
             XmlConfigurator.Configure();
+            ClientSettings.Load().Apply();
         }
 
         protected override void OnStartup(object sender, StartupEventArgs e)

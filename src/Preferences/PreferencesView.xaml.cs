@@ -14,7 +14,11 @@ namespace Pithos.Client.WPF.Preferences
             InitializeComponent();
 
             systemBox.MouseLeftButtonUp += systemBox_MouseLeftButtonUp;
+            Loaded += (sender, e) => Settings_ProxyPassword.Password = Settings.ProxyPassword;
+            Settings_ProxyPassword.PasswordChanged += (sender, e) => Settings.ProxyPassword = Settings_ProxyPassword.Password;
         }
+
+        private ClientSettings Settings => ((PreferencesViewModel)DataContext).Settings;
 
         private void systemBox_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {

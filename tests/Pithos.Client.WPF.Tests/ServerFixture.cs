@@ -14,6 +14,13 @@ namespace Pithos.Client.WPF.Tests
         {
             Directory.CreateDirectory(Path.Combine(Folder, Account));
             StorageServer.Program.Start(Folder, ConfigurationManager.AppSettings["ServerUrl"] + "/", Account);
+            ClientSettings.SettingsFile = Path.Combine(Folder, "settings.xml");
+        }
+
+        public static AccountSettings StoredAccount(string name)
+        {
+            Directory.CreateDirectory(Path.Combine(Folder, name));
+            return new AccountSettings { ServerUrl = ConfigurationManager.AppSettings["ServerUrl"], AccountName = name, ApiKey = "key" };
         }
     }
 
