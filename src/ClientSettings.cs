@@ -11,7 +11,7 @@ namespace Pithos.Client.WPF
 {
     public class ClientSettings
     {
-        private static readonly string AppName = Assembly.GetExecutingAssembly().GetName().Name;
+        private const string AppName = "Pithos.Client.WPF";
         private static readonly XmlSerializer Serializer = new XmlSerializer(typeof(ClientSettings));
 
         public static string SettingsFile = Path.Combine(
@@ -23,7 +23,7 @@ namespace Pithos.Client.WPF
         public bool UseNoProxy { get; set; }
         public bool UseManualProxy { get; set; }
         public string ProxyServer { get; set; }
-        public int ProxyPort { get; set; } = 8080;
+        public int ProxyPort { get; set; }
         public bool ProxyAuthentication { get; set; }
         public string ProxyUsername { get; set; }
         public string ProxyPassword { get; set; }

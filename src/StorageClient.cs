@@ -23,26 +23,20 @@ namespace Pithos.Client.WPF
         public string[] ListFolders(string path)
         {
             using (var client = Client())
-                return client.DownloadString(Url(path)).Split('\n')
+                return client.DownloadString(path).Split('\n')
                     .Where(entry => entry.EndsWith("/")).Select(entry => entry.TrimEnd('/')).ToArray();
         }
 
         public void Delete(string path)
         {
             using (var client = Client())
-                client.UploadString(Url(path), "DELETE", "");
+                client.UploadString(path, "DELETE", "");
         }
 
         private WebClient Client()
         {
-            var client = new WebClient();
-            client.Headers["X-Auth-Token"] = _account.ApiKey;
-            return client;
-        }
-
-        private string Url(string path)
-        {
-            return _account.ServerUrl.TrimEnd('/') + "/" + _account.AccountName + "/" + path;
+            var root = _account.ServerUrl.TrimEnd('/') + "/" + _account.AccountName + "/";
+            return new WebClient { BaseAddress = root, Headers = { ["X-Auth-Token"] = _account.ApiKey } };
         }
     }
 }

@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Security;
 using System.Runtime.InteropServices;
 using Caliburn.Micro;
+using Pithos.Client.WPF.SelectiveSynch;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Layout;
@@ -83,7 +84,6 @@ namespace Pithos.Client.WPF.Preferences
             {
                 ServerUrl = serverUrl,
                 AccountName = credentials[0],
-                DisplayName = credentials[0],
                 ApiKey = credentials[1],
                 RootPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), credentials[0]),
                 IsActive = true
@@ -96,13 +96,17 @@ namespace Pithos.Client.WPF.Preferences
         public void RemoveAccount()
         {
             Accounts.Remove(CurrentAccount);
-            CurrentAccount = null;
         }
 
         public void RefreshApiKey()
         {
             CurrentAccount.ApiKey = StorageClient.SignIn(CurrentAccount.ServerUrl)[1];
             CurrentAccount = CurrentAccount;
+        }
+
+        public void SelectiveSyncFolders()
+        {
+            IoC.Get<IWindowManager>().ShowDialog(new SelectiveSynchViewModel(CurrentAccount));
         }
 
         public void MoveAccountFolder()
@@ -133,9 +137,7 @@ namespace Pithos.Client.WPF.Preferences
         public void OpenLogConsole()
         {
             AllocConsole();
-            var appender = new ConsoleAppender { Layout = new PatternLayout("%date %-5level %logger - %message%newline") };
-            appender.ActivateOptions();
-            Root.AddAppender(appender);
+            Root.AddAppender(new ConsoleAppender { Layout = new SimpleLayout() });
         }
 
         public void WipeAccount()

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Threading;
 
 namespace StorageServer
@@ -16,26 +15,20 @@ namespace StorageServer
             Thread.Sleep(Timeout.Infinite);
         }
 
-        public static HttpListener Start(string folder, string prefix, string account)
+        public static void Start(string folder, string prefix, string account)
         {
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
             listener.Start();
             new Thread(() =>
             {
-                while (listener.IsListening)
-                {
-                    try { Serve(listener.GetContext(), folder, account); }
-                    catch (Exception) { } // the listener stopped or the client went away
-                }
+                while (true) Serve(listener.GetContext(), folder, account);
             }) { IsBackground = true }.Start();
-            return listener;
         }
 
         private static void Serve(HttpListenerContext context, string folder, string account)
         {
             var request = context.Request;
-            var response = context.Response;
             var path = Path.Combine(folder, Uri.UnescapeDataString(request.Url.AbsolutePath).Trim('/'));
             var body = "";
             try
@@ -51,19 +44,17 @@ namespace StorageServer
                     using (var reader = new StreamReader(request.InputStream))
                         File.AppendAllText(path, reader.ReadToEnd());
                 else if (Directory.Exists(path))
-                    body = string.Concat(Directory.GetDirectories(path).Select(d => Path.GetFileName(d) + "/")
-                        .Concat(Directory.GetFiles(path).Select(Path.GetFileName))
-                        .OrderBy(name => name, StringComparer.Ordinal).Select(name => name + "\n"));
+                    body = string.Concat(Directory.GetDirectories(path).Select(d => Path.GetFileName(d) + "/\n")
+                        .Concat(Directory.GetFiles(path).Select(f => Path.GetFileName(f) + "\n")).OrderBy(name => name));
                 else
                     body = File.ReadAllText(path);
             }
             catch (IOException)
             {
-                response.StatusCode = 404;
+                context.Response.StatusCode = 404;
             }
-            var bytes = Encoding.UTF8.GetBytes(body);
-            response.OutputStream.Write(bytes, 0, bytes.Length);
-            response.Close();
+            using (var writer = new StreamWriter(context.Response.OutputStream))
+                writer.Write(body);
         }
     }
 }

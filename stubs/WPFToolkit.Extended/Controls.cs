@@ -1,5 +1,4 @@
 // Stand-in for the two Extended WPF Toolkit controls that the views use; not the toolkit itself.
-using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -13,12 +12,6 @@ namespace Xceed.Wpf.Toolkit
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(int?),
             typeof(IntegerUpDown), new PropertyMetadata(null, (d, e) => ((IntegerUpDown)d).Text = e.NewValue?.ToString()));
 
-        public int? Value
-        {
-            get { return (int?)GetValue(ValueProperty); }
-            set { SetValue(ValueProperty, value); }
-        }
-
         public int Minimum { get; set; }
 
         protected override void OnTextChanged(TextChangedEventArgs e)
@@ -27,7 +20,7 @@ namespace Xceed.Wpf.Toolkit
             int value;
             if (!int.TryParse(Text, out value)) return;
             if (value < Minimum) Text = Minimum.ToString();
-            else Value = value;
+            else SetValue(ValueProperty, value);
         }
     }
 
@@ -35,11 +28,5 @@ namespace Xceed.Wpf.Toolkit
     {
         public static readonly DependencyProperty IsBusyProperty = DependencyProperty.Register("IsBusy", typeof(bool),
             typeof(BusyIndicator), new PropertyMetadata(false, (d, e) => ((BusyIndicator)d).IsEnabled = !(bool)e.NewValue));
-
-        public bool IsBusy
-        {
-            get { return (bool)GetValue(IsBusyProperty); }
-            set { SetValue(IsBusyProperty, value); }
-        }
     }
 }
