@@ -1,13 +1,4 @@
-using log4net.Appender;
-using log4net.Repository;
-using Pithos.ViewModels;
 using System.Windows;
-using System.Windows.Controls;
-using log4net;
-using log4net.Core;
-using log4net.Layout.Pattern;
-using log4net.Repository.Hierarchy;
-using log4net.Util;
 
 namespace Pithos.Client.WPF.Shell
 {
