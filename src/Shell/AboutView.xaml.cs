@@ -19,7 +19,7 @@ namespace Pithos.Client.WPF.Shell
         /// Shared by all four links in the window; opens the link's URL through the system's
         /// default handler.
         /// </summary>
-        private void Hyperlink_Click_1(object sender, RoutedEventArgs e)
+        private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
             // Any failure to launch is swallowed, so a link click never throws out of the dialog.
             try
